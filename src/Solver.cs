@@ -368,5 +368,60 @@ namespace solberen
                 //indikator divergencije
                 return false;
             }
+
+        //jedna relaksacija jednadžbe korekcije tlaka u fluidnoj točki
+        //stranica prema prepreci ne propušta fluid, a prepreka ne ulazi u sumu susjeda
+            private void calculateOneElementNewPressure(int i, int j)
+            {
+                double c = velUndRelax * deltaT;
+
+                //divergencija brzina u * na stranicama ćelije
+                    double u_up = obstacleMap[i + 1, j] == 1 ? 0 : vel[i, j, 0];
+                    double u_down = obstacleMap[i - 1, j] == 1 ? 0 : vel[i - 1, j, 0];
+                    double v_right = obstacleMap[i, j + 1] == 1 ? 0 : vel[i, j, 1];
+                    double v_left = obstacleMap[i, j - 1] == 1 ? 0 : vel[i, j - 1, 1];
+                    double div = (u_up - u_down) / deltaX + (v_right - v_left) / deltaY;
+
+                //suma korekcija susjednih točaka i njihovih koeficijenata
+                    double sum = 0;
+                    double a = 0;
+                    if (obstacleMap[i + 1, j] != 1) { sum += pCorrection[i + 1, j] / (deltaX * deltaX); a += 1 / (deltaX * deltaX); }
+                    if (obstacleMap[i - 1, j] != 1) { sum += pCorrection[i - 1, j] / (deltaX * deltaX); a += 1 / (deltaX * deltaX); }
+                    if (obstacleMap[i, j + 1] != 1) { sum += pCorrection[i, j + 1] / (deltaY * deltaY); a += 1 / (deltaY * deltaY); }
+                    if (obstacleMap[i, j - 1] != 1) { sum += pCorrection[i, j - 1] / (deltaY * deltaY); a += 1 / (deltaY * deltaY); }
+
+                //ćelija zatvorena preprekama nema korekciju
+                pCorrection[i, j] = a > 0 ? (sum - div / c) / a : 0;
+            }
+
+        //p* + pp daje p*
+            private void applyPCorrection()
+            {
+                for (int i = 0; i < WIDTH; i++)
+                {
+                    for (int j = 0; j < HEIGHT; j++)
+                        if (obstacleMap[i, j] == 0) p[i, j] += pUndRel * pCorrection[i, j];
+                }
+            }
+
+        //korekcija brzina u * na stranicama prema i + 1 i j + 1, stranica prema prepreci dobiva nulu
+            private void applyVelocityCorrections()
+            {
+                double c = velUndRelax * deltaT;
+
+                for (int i = 1; i < WIDTH - 1; i++)
+                {
+                    for (int j = 1; j < HEIGHT - 1; j++)
+                    {
+                        if (obstacleMap[i, j] != 0) continue;
+
+                        if (obstacleMap[i + 1, j] == 1) vel[i, j, 0] = 0;
+                        else vel[i, j, 0] -= c * (pCorrection[i + 1, j] - pCorrection[i, j]) / deltaX;
+
+                        if (obstacleMap[i, j + 1] == 1) vel[i, j, 1] = 0;
+                        else vel[i, j, 1] -= c * (pCorrection[i, j + 1] - pCorrection[i, j]) / deltaY;
+                    }
+                }
+            }
     }
 }

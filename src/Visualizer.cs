@@ -31,6 +31,9 @@ namespace solberen
         /// </summary>
         private int[,] obstacleMap = new int[100, 100];
 
+        //položaji markera u jedinicama ćelija, postavljaju se pri prvom crtanju markera
+        private double[, ,] markers;
+
         //referenca matrice boje u kojoj se spremaju spremne boje, da se olakša vizualizacija
         private Color[,] colorMap;
 
@@ -203,14 +206,14 @@ namespace solberen
                 double meanXVel = 1.0;
                 double meanYVel = 1.0;
 
-                // The 0.001 keeps the divisor above zero on a resting field. A component that is
-                // not drawn keeps 1.0 and still enters velMax. For example, x alone with max |u|
-                // 0.6 gives (0.301 + 1.0)/2 = 0.6505.
+                // The 0.001 keeps the divisor above zero on a resting field. Only the drawn
+                // components enter velMax. For example, x alone with max |u| 0.6 gives 0.301.
                 if (xVel == true) meanXVel = this.getMeanVelValue(0) + 0.001;
                 if (yVel == true) meanYVel = this.getMeanVelValue(1) + 0.001;
 
                 //aritmetička sredina svih x i y najvećih vrijednosti
                 velMax = (meanXVel + meanYVel) / 2;
+                if (xVel != yVel) velMax = (xVel == true) ? meanXVel : meanYVel;
 
                 int rgbval;
                 for (int i = 0; i < problemWidth; i++)
@@ -303,6 +306,43 @@ namespace solberen
                                     + 1.0 / 2.0 * solv.vel[i, j, 0] / ((yVelMean + xVelMean) / 2) * zoom / streamMax),
                             (float)(offsetY + j * zoom
                                     + 1.0 / 2.0 * solv.vel[i, j, 1] / ((yVelMean + xVelMean) / 2) * zoom / streamMax));
+                    }
+                }
+
+                this.obstacleVisualization();
+            }
+
+
+        //markeri koje nosi tok, na početku po jedan u sredini svake ćelije
+        public void drawMarkers()
+            {
+                double[] markerVel = new double[2];
+
+                if (markers == null)
+                {
+                    markers = new double[problemWidth, problemHeight, 2];
+                    for (int i = 0; i < problemWidth; i++)
+                    {
+                        for (int j = 0; j < problemHeight; j++)
+                        {
+                            markers[i, j, 0] = i + 0.5;
+                            markers[i, j, 1] = j + 0.5;
+                        }
+                    }
+                }
+
+                clearPicBox(Color.Black);
+                b.Color = Color.White;
+                for (int i = 0; i < problemWidth; i++)
+                {
+                    for (int j = 0; j < problemHeight; j++)
+                    {
+                        //pomak markera brzinom na njegovom mjestu kroz jedan vremenski korak
+                        getMarkerVel(markers, i, j, markerVel);
+                        markers[i, j, 0] += markerVel[0] * solv.deltaT / solv.deltaX;
+                        markers[i, j, 1] += markerVel[1] * solv.deltaT / solv.deltaY;
+
+                        gr.FillRectangle(b, (float)(offsetX + markers[i, j, 0] * zoom) - 1, (float)(offsetY + markers[i, j, 1] * zoom) - 1, 3, 3);
                     }
                 }
 
