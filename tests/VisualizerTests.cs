@@ -29,9 +29,10 @@ namespace solberen.Tests
             Solver solver = new Solver(20, 10);
             solver.deltaT = 0.1;
             solver.Re = 2;
-            solver.setObstacles(SolverTests.Kanal(20, 10, false));
+            int[,] mapa = SolverTests.Kanal(20, 10, false);
+            solver.setObstacles(mapa);
             Visualizer visualizer = new Visualizer(new PictureBox { Width = 400, Height = 200 }, 20, 10, solver);
-            visualizer.obstacleVisualization(SolverTests.Kanal(20, 10, false), true);
+            visualizer.obstacleVisualization(mapa, true);
             for (int k = 0; k < 5; k++)
             {
                 solver.setBoundaries();
