@@ -225,8 +225,8 @@ namespace solberen
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			folderBrowserDialog1.ShowDialog();
-			textBox1.Text = folderBrowserDialog1.SelectedPath;
+			if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
+				textBox1.Text = folderBrowserDialog1.SelectedPath;
 		}
 
 		private void button2_Click(object sender, System.EventArgs e)

@@ -307,6 +307,9 @@ namespace solberen
                         vel[i, j, 0] = oldVel[i, j, 0] - velUndRelax * deltaT * (un * (un - un_left) / deltaX + vn * (un_right - un) / deltaY + (P_up - p[i, j]) / deltaX - (1.0 / Re) * ((un_up - 2 * un + un_left) / (deltaX * deltaX) + (un_right - 2 * un + un_down) / (deltaY * deltaY)));
                     //po njuhovim y komponentama
                         vel[i, j, 1] = oldVel[i, j, 1] - velUndRelax * deltaT * (un * (vn_up - vn) / deltaX + vn * (vn - vn_down) / deltaY + (P_right - p[i, j]) / deltaY - (1.0 / Re) * ((vn_up - 2 * vn + vn_left) / (deltaX * deltaX) + (vn_right - 2 * vn + vn_down) / (deltaY * deltaY)));
+                    //stranica prema prepreci ne propušta fluid
+                        if (obstacleMap[i + 1, j] == 1) vel[i, j, 0] = 0;
+                        if (obstacleMap[i, j + 1] == 1) vel[i, j, 1] = 0;
             }
 
         //Poissonova jednadžba, rješava se po pCorrection koja predstavlja dogovornu razliku p* i p

@@ -56,7 +56,7 @@ namespace solberen
 
 
         //minimalni zoom da se ne iskrivljuje zona
-            if ((double)picBox.Width / problemWidth > picBox.Height / problemHeight)
+            if ((double)picBox.Width / problemWidth > (double)picBox.Height / problemHeight)
             {
                 zoom = (double)picBox.Height / problemHeight;
                 offsetX = (int)((picBox.Width - problemWidth * zoom) / 2);
@@ -76,13 +76,14 @@ namespace solberen
         public void canvasSizeChange(PictureBox picBox)
         {
             // The new bitmap starts empty, so nothing shows until a draw method runs again.
+            gr.Dispose();
             slika.Dispose();
             slika = new System.Drawing.Bitmap(picBox.Width, picBox.Height);
             picBox.Image = slika;
             this.gr = Graphics.FromImage(slika);
 
             //minimalni zoom da se ne iskrivljuje zona
-            if ((double)picBox.Width / problemWidth > picBox.Height / problemHeight)
+            if ((double)picBox.Width / problemWidth > (double)picBox.Height / problemHeight)
             {
                 zoom = (double)picBox.Height / problemHeight;
                 offsetX = (int)((picBox.Width - problemWidth * zoom) / 2);
@@ -274,8 +275,9 @@ namespace solberen
                 double xVelMean = 1.0;
                 double yVelMean = 1.0;
 
-                xVelMean = this.getMeanVelValue(0);
-                yVelMean = this.getMeanVelValue(1);
+                // The 0.001 keeps the divisor above zero on a resting field.
+                xVelMean = this.getMeanVelValue(0) + 0.001;
+                yVelMean = this.getMeanVelValue(1) + 0.001;
 
                 // Clearing to black drops the previous colour map. Obstacles are redrawn at the
                 // end.
@@ -287,7 +289,7 @@ namespace solberen
                         p.Color = Color.Red;
                         // Draws a red tail behind each grid corner and a white head ahead of it.
                         // Each is half a cell long when the velocity equals the mean of the two
-                        // half-maxima, so 2 pixels at zoom 4.
+                        // half-maxima (each plus 0.001), so 2 pixels at zoom 4.
                         gr.DrawLine(p,
                             (float)(offsetX + i * zoom
                                     - 1.0 / 2.0 * solv.vel[i, j, 0] / ((xVelMean + yVelMean) / 2) * zoom / streamMax),

@@ -74,7 +74,7 @@ namespace solberen.Tests
         {
             Solver solver = new Solver(20, 10);
             solver.maxIteracija = 1;
-            solver.setObstacles(Kanal(20, 10, false));
+            solver.setObstacles(Kanal(20, 10, true));
 
             solver.setBoundaries();
             solver.advanceTimeStep();
@@ -83,6 +83,9 @@ namespace solberen.Tests
                 solver.setBoundaries();
                 Assert.False(solver.advanceTimeStep());
             }
+            //i bez konvergencije stranice prema zidu ne propuštaju fluid
+            Assert.Equal(0, solver.vel[9, 5, 0]);
+            Assert.Equal(0, solver.vel[5, 8, 1]);
         }
 
         [Fact]

@@ -52,5 +52,17 @@ namespace solberen.Tests
             Color tocka = visualizer.slika.GetPixel((int)(visualizer.offsetX + marker[10, 5, 0] * visualizer.zoom), (int)(visualizer.offsetY + marker[10, 5, 1] * visualizer.zoom));
             Assert.Equal(Color.White.ToArgb(), tocka.ToArgb());
         }
+
+        [Fact]
+        public void Zoom_ZonaStajeUSliku()
+        {
+            PictureBox picBox = new PictureBox { Width = 105, Height = 109 };
+            Visualizer visualizer = new Visualizer(picBox, 10, 10, new Solver(10, 10));
+            Assert.True(visualizer.offsetX >= 0 && visualizer.offsetX + 10 * visualizer.zoom <= 105);
+
+            picBox.Size = new Size(215, 219);
+            visualizer.canvasSizeChange(picBox);
+            Assert.True(visualizer.offsetX >= 0 && visualizer.offsetX + 10 * visualizer.zoom <= 215);
+        }
     }
 }
