@@ -407,7 +407,7 @@ namespace solberen
                 }
             }
 
-        //korekcija brzina u * na stranicama prema i + 1 i j + 1, stranica prema prepreci dobiva nulu
+        //korekcija brzina u * na stranicama prema i + 1 i j + 1, stranica prema prepreci ostaje nula iz calculateOneElementNewVelocity
             private void applyVelocityCorrections()
             {
                 double c = velUndRelax * deltaT;
@@ -418,11 +418,8 @@ namespace solberen
                     {
                         if (obstacleMap[i, j] != 0) continue;
 
-                        if (obstacleMap[i + 1, j] == 1) vel[i, j, 0] = 0;
-                        else vel[i, j, 0] -= c * (pCorrection[i + 1, j] - pCorrection[i, j]) / deltaX;
-
-                        if (obstacleMap[i, j + 1] == 1) vel[i, j, 1] = 0;
-                        else vel[i, j, 1] -= c * (pCorrection[i, j + 1] - pCorrection[i, j]) / deltaY;
+                        if (obstacleMap[i + 1, j] != 1) vel[i, j, 0] -= c * (pCorrection[i + 1, j] - pCorrection[i, j]) / deltaX;
+                        if (obstacleMap[i, j + 1] != 1) vel[i, j, 1] -= c * (pCorrection[i, j + 1] - pCorrection[i, j]) / deltaY;
                     }
                 }
             }
