@@ -2,7 +2,7 @@ using System;
 
 namespace solberen
 {
-    public partial class Solver
+    public class Solver
     {
         //veličina područja u kojem se izračun obavlja
             public int WIDTH;
