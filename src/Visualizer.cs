@@ -103,10 +103,10 @@ namespace solberen
         {
             // The loop is inclusive, so problemWidth + 1 lines also close the far edge.
             for (int i = 0; i <= problemWidth; i++)
-                gr.DrawLine(p, (float)(offsetX + i * zoom), (float)offsetY, (float)(offsetX + i * zoom), (float)(offsetY + problemHeight * zoom));
+                gr.DrawLine(p, (float)(offsetX + i * zoom), offsetY, (float)(offsetX + i * zoom), (float)(offsetY + problemHeight * zoom));
 
             for (int j = 0; j <= problemHeight; j++)
-                gr.DrawLine(p, (float)offsetX, (float)(offsetY + j * zoom), (float)(offsetX + problemWidth * zoom), (float)(offsetY + j * zoom));
+                gr.DrawLine(p, offsetX, (float)(offsetY + j * zoom), (float)(offsetX + problemWidth * zoom), (float)(offsetY + j * zoom));
         }
 
         //ponovno iscrtavanje zadnje zadane mape prepreka
@@ -202,8 +202,6 @@ namespace solberen
         //nema više jednostavnih provjera jer se pri maksimalnoj vrijednosti boja postavlja na maksimum
         public void drawVelocities(bool xVel, bool yVel)
             {
-                double velMax = 1.0;
-
                 double meanXVel = 1.0;
                 double meanYVel = 1.0;
 
@@ -213,7 +211,7 @@ namespace solberen
                 if (yVel == true) meanYVel = this.getMeanVelValue(1) + 0.001;
 
                 //aritmetička sredina svih x i y najvećih vrijednosti
-                velMax = (meanXVel + meanYVel) / 2;
+                double velMax = (meanXVel + meanYVel) / 2;
                 if (xVel != yVel) velMax = (xVel == true) ? meanXVel : meanYVel;
 
                 int rgbval;
@@ -249,8 +247,7 @@ namespace solberen
         //vodi računa o vrijednosti tlaka po analognoj metodi kao i vektori
         public void drawPressure()
             {
-                double pMax = 1.0;
-                pMax = this.getMeanPValue() + 0.001;
+                double pMax = this.getMeanPValue() + 0.001;
 
                 int rgbval;
                 for (int i = 0; i < problemWidth; i++)
@@ -272,12 +269,10 @@ namespace solberen
         public void drawStreamlines()
             {
                 double streamMax = 1;
-                double xVelMean = 1.0;
-                double yVelMean = 1.0;
 
                 // The 0.001 keeps the divisor above zero on a resting field.
-                xVelMean = this.getMeanVelValue(0) + 0.001;
-                yVelMean = this.getMeanVelValue(1) + 0.001;
+                double xVelMean = this.getMeanVelValue(0) + 0.001;
+                double yVelMean = this.getMeanVelValue(1) + 0.001;
 
                 // Clearing to black drops the previous colour map. Obstacles are redrawn at the
                 // end.
@@ -366,10 +361,10 @@ namespace solberen
             int xCoor = (int)marker[i, j, 0];
             int yCoor = (int)marker[i, j, 1];
 
-            xOffset = marker[i, j, 0] - (int)marker[i, j, 0];
+            xOffset = marker[i, j, 0] - xCoor;
             inv_xOffset = 1.0 - xOffset;
 
-            yOffset = marker[i, j, 1] - (int)marker[i, j, 1];
+            yOffset = marker[i, j, 1] - yCoor;
             inv_yOffset = 1.0 - yOffset;
 
             // Any index outside vel lands in the catch and yields velocity 0.
