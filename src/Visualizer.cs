@@ -153,18 +153,18 @@ namespace solberen
             public void clearPicBox(Color color) { gr.Clear(color); }
 
         //polovica najveće apsolutne vrijednosti brzine za određenu koordinatu
-            private double getMeanVelValue(int coor)
+            private double getHalfMaxVelValue(int coor)
             {
-                double meanVel = 0.0;
+                double maxVel = 0.0;
 
                 for (int i = 0; i < problemWidth + 1; i++)
                 {
                     for (int j = 0; j < problemHeight + 1; j++)
-                        if (meanVel < Math.Abs(solv.vel[i, j, coor])) meanVel = Math.Abs(solv.vel[i, j, coor]);
+                        if (maxVel < Math.Abs(solv.vel[i, j, coor])) maxVel = Math.Abs(solv.vel[i, j, coor]);
 
                 }
 
-                return meanVel / 2;
+                return maxVel / 2;
             }
 
         //aritmetička sredina apsolutne vrijednosti
@@ -202,17 +202,17 @@ namespace solberen
         //nema više jednostavnih provjera jer se pri maksimalnoj vrijednosti boja postavlja na maksimum
         public void drawVelocities(bool xVel, bool yVel)
             {
-                double meanXVel = 1.0;
-                double meanYVel = 1.0;
+                double halfMaxXVel = 1.0;
+                double halfMaxYVel = 1.0;
 
                 // The 0.001 keeps the divisor above zero on a resting field. Only the drawn
                 // components enter velMax. For example, x alone with max |u| 0.6 gives 0.301.
-                if (xVel == true) meanXVel = this.getMeanVelValue(0) + 0.001;
-                if (yVel == true) meanYVel = this.getMeanVelValue(1) + 0.001;
+                if (xVel == true) halfMaxXVel = this.getHalfMaxVelValue(0) + 0.001;
+                if (yVel == true) halfMaxYVel = this.getHalfMaxVelValue(1) + 0.001;
 
                 //aritmetička sredina svih x i y najvećih vrijednosti
-                double velMax = (meanXVel + meanYVel) / 2;
-                if (xVel != yVel) velMax = (xVel == true) ? meanXVel : meanYVel;
+                double velMax = (halfMaxXVel + halfMaxYVel) / 2;
+                if (xVel != yVel) velMax = (xVel == true) ? halfMaxXVel : halfMaxYVel;
 
                 int rgbval;
                 for (int i = 0; i < problemWidth; i++)
@@ -271,8 +271,8 @@ namespace solberen
                 double streamMax = 1;
 
                 // The 0.001 keeps the divisor above zero on a resting field.
-                double xVelMean = this.getMeanVelValue(0) + 0.001;
-                double yVelMean = this.getMeanVelValue(1) + 0.001;
+                double halfMaxXVel = this.getHalfMaxVelValue(0) + 0.001;
+                double halfMaxYVel = this.getHalfMaxVelValue(1) + 0.001;
 
                 // Clearing to black drops the previous colour map. Obstacles are redrawn at the
                 // end.
@@ -287,9 +287,9 @@ namespace solberen
                         // half-maxima (each plus 0.001), so 2 pixels at zoom 4.
                         gr.DrawLine(p,
                             (float)(offsetX + i * zoom
-                                    - 1.0 / 2.0 * solv.vel[i, j, 0] / ((xVelMean + yVelMean) / 2) * zoom / streamMax),
+                                    - 1.0 / 2.0 * solv.vel[i, j, 0] / ((halfMaxXVel + halfMaxYVel) / 2) * zoom / streamMax),
                             (float)(offsetY + j * zoom
-                                    - 1.0 / 2.0 * solv.vel[i, j, 1] / ((yVelMean + xVelMean) / 2) * zoom / streamMax),
+                                    - 1.0 / 2.0 * solv.vel[i, j, 1] / ((halfMaxYVel + halfMaxXVel) / 2) * zoom / streamMax),
                             (float)(offsetX + i * zoom),
                             (float)(offsetY + j * zoom)
                             );
@@ -300,9 +300,9 @@ namespace solberen
                             (float)(offsetX + i * zoom),
                             (float)(offsetY + j * zoom),
                             (float)(offsetX + i * zoom
-                                    + 1.0 / 2.0 * solv.vel[i, j, 0] / ((yVelMean + xVelMean) / 2) * zoom / streamMax),
+                                    + 1.0 / 2.0 * solv.vel[i, j, 0] / ((halfMaxYVel + halfMaxXVel) / 2) * zoom / streamMax),
                             (float)(offsetY + j * zoom
-                                    + 1.0 / 2.0 * solv.vel[i, j, 1] / ((yVelMean + xVelMean) / 2) * zoom / streamMax));
+                                    + 1.0 / 2.0 * solv.vel[i, j, 1] / ((halfMaxYVel + halfMaxXVel) / 2) * zoom / streamMax));
                     }
                 }
 
